@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Historia.Classes;
 using Historia.Formulaires;
 using Microsoft.Win32;
 using Historia.Properties;

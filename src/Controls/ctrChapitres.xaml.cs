@@ -8,7 +8,7 @@ namespace Historia.Controls
     using System.Windows.Documents;
     using System.Windows.Media;
     using System.Windows.Shapes;
-    using DataAccessLayer;
+    using System.Data;
 
     /// <summary>
     /// Interaction logic for ctrChapitres.xaml

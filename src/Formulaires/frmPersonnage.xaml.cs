@@ -29,7 +29,7 @@ namespace Historia.Formulaires
         /// Must run before ShowDialog: the row is chosen, categories are filled and fields are
         /// shown in that order, so DisplayData can rely on _dr being set.
         /// </summary>
-        public bool? ShowFormDialog(ref DataManager dataManager, int? idPersonnage)
+        public bool? ShowFormDialog(ref DataManager dataManager, int? idPersonnage = null)
         {
             _dm = dataManager;
             _idPersonnage = idPersonnage;

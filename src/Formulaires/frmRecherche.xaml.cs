@@ -23,7 +23,7 @@ namespace Historia.Formulaires
         /// <summary>
         /// Returns true on OK, false on Cancel; a null id creates a new record.
         /// </summary>
-        public Boolean? ShowFormDialog(ref DataManager dataManager, Int32? idRecherche)
+        public Boolean? ShowFormDialog(ref DataManager dataManager, Int32? idRecherche = null)
         {
             _dm = dataManager;
 

@@ -25,7 +25,7 @@ namespace Historia.Formulaires
         /// Edits the plot thread whose id is idFil, or a new one when idFil is null. Changes reach
         /// the DataSet only through OK.
         /// </summary>
-        public bool? ShowFormDialog(ref DataManager dataManager, int? idFil)
+        public bool? ShowFormDialog(ref DataManager dataManager, int? idFil = null)
         {
             _dm = dataManager;
             _idFil = idFil;

@@ -26,7 +26,7 @@ namespace Historia.Formulaires
         /// <summary>
         /// Edits the place whose id is idLieu, or a new one when idLieu is null.
         /// </summary>
-        public bool? ShowFormDialog(ref DataManager dataManager, int? idLieu)
+        public bool? ShowFormDialog(ref DataManager dataManager, int? idLieu = null)
         {
             _dm = dataManager;
             _idLieu = idLieu;
