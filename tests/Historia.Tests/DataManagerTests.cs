@@ -114,6 +114,7 @@ namespace Historia.Tests
             DataRow autre = AjouterChapitreEtScene(rouvert.DB, out DataRow autreScene);
             Assert.True(autre.Field<int>("id_chapitre") > sceneLue.Field<int>("id_chapitre"));
             Assert.True(autreScene.Field<int>("id_scene") > sceneLue.Field<int>("id_scene"));
+            Assert.True(autreScene.Field<bool>("visible"));
         }
 
         [Fact]
