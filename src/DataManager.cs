@@ -67,10 +67,15 @@ namespace Historia
 
         /// <summary>
         /// Writes the whole DataSet with its schema into "data.xml", leaving other entries such as
-        /// images untouched when the archive already exists.
+        /// images untouched when the archive already exists. Under another name, the current archive
+        /// is first copied there, so that its images follow.
         /// </summary>
         public bool Enregistrer(string nomFichier)
         {
+            if (nomFichier != _nomFichier && File.Exists(_nomFichier))
+            {
+                File.Copy(_nomFichier, nomFichier, true);
+            }
             _nomFichier = nomFichier;
             // All pending edits are accepted first, so after a save no table holds added, modified
             // or deleted rows that a later RejectChanges could undo.

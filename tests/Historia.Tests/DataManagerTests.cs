@@ -35,9 +35,9 @@ namespace Historia.Tests
             return dm;
         }
 
-        private string[] Entrees()
+        private string[] Entrees(string fichier = null)
         {
-            using (ZipFile zip = ZipFile.Read(_fichier))
+            using (ZipFile zip = ZipFile.Read(fichier ?? _fichier))
             {
                 return zip.EntryFileNames.OrderBy(n => n).ToArray();
             }
@@ -131,12 +131,18 @@ namespace Historia.Tests
             dm.Enregistrer(_fichier);
             Assert.Equal(new[] { "data.xml", "images/lieu_Quai.png" }, Entrees());
 
+            // Enregistrer sous, as MainWindow.EnregistrerSous: the copy keeps the pictures.
+            string copie = Path.Combine(_dossier, "Copie.hst");
+            dm.Enregistrer(copie);
+            Assert.Equal(copie, dm.NomFichier);
+            Assert.Equal(new[] { "data.xml", "images/lieu_Quai.png" }, Entrees(copie));
+
             Assert.True(dm.CopierFichier("", "lieu_Quai.png", "autre.png"));
             Assert.True(dm.RemoveFile(""));
-            Assert.Equal(new[] { "data.xml", "images/lieu_Quai.png" }, Entrees());
+            Assert.Equal(new[] { "data.xml", "images/lieu_Quai.png" }, Entrees(copie));
 
             Assert.True(dm.RemoveFile("lieu_Quai.png"));
-            Assert.Equal(new[] { "data.xml" }, Entrees());
+            Assert.Equal(new[] { "data.xml" }, Entrees(copie));
         }
 
         [Fact]
