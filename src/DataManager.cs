@@ -55,13 +55,15 @@ namespace Historia
 
             DataRow newRow = _db.Tables[PROJET].NewRow();
             // The title is the file name without folder or extension: "C:\docs\Roman.hist" gives
-            // "Roman". The dot is searched over the whole path, so a name with no extension gets a
-            // negative length and throws.
-            newRow["titre"] = _nomFichier.Substring(_nomFichier.LastIndexOf(Path.DirectorySeparatorChar) + 1, _nomFichier.LastIndexOf(".") - _nomFichier.LastIndexOf(Path.DirectorySeparatorChar) - 1);
+            // "Roman".
+            newRow["titre"] = Path.GetFileNameWithoutExtension(_nomFichier);
             newRow["date_debut"] = DateTime.Now.Date;
             _db.Tables[PROJET].Rows.Add(newRow);
             _db.Tables[PROJET].AcceptChanges();
 
+            // A file already there has been confirmed for replacement, so none of its entries are
+            // kept.
+            File.Delete(_nomFichier);
             this.Enregistrer(_nomFichier);
         }
 

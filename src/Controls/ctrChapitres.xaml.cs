@@ -605,11 +605,18 @@ namespace Historia.Controls
                         {
                             // Supprime la ligne à l'aide du Tag stocké
                             System.Data.DataRow dr = (System.Data.DataRow)TreeViewItemScene.Tag;
-                            // Delete only marks the row. Rows whose ordre comes after it keep
-                            // their values.
+                            TreeViewItem tviChapitre = TreeViewItemChapitre;
+                            // The scenes after it move up one place, so the chapter's ordre values
+                            // stay 0 to n-1, as NouvelleScene and the move buttons expect.
+                            foreach (System.Data.DataRow drSuivante in _dm.DB.Tables["Scenes"].Select("id_chapitre=" + dr.Field<int>("id_chapitre") + " AND ordre > " + dr.Field<short>("ordre")))
+                            {
+                                drSuivante.SetField<short>("ordre", (short)(drSuivante.Field<short>("ordre") - 1));
+                            }
                             dr.Delete();
                             // Supprimer visuellement la ligne
                             TreeViewItemChapitre.Items.Remove(TreeViewItemScene);
+                            // La couleur du chapitre ne tient plus compte de la scène supprimée
+                            UpdateChapterStatus(tviChapitre);
                         }
                     }
                     // Sinon si c'est un chapitre
@@ -620,6 +627,11 @@ namespace Historia.Controls
                         {
                             // Supprime la ligne à l'aide du Tag stocké
                             System.Data.DataRow dr = (System.Data.DataRow)TreeViewItemChapitre.Tag;
+                            // Les chapitres suivants remontent d'un rang, comme les scènes
+                            foreach (System.Data.DataRow drSuivant in _dm.DB.Tables["Chapitres"].Select("ordre > " + dr.Field<short>("ordre")))
+                            {
+                                drSuivant.SetField<short>("ordre", (short)(drSuivant.Field<short>("ordre") - 1));
+                            }
                             dr.Delete();
                             // Supprimer visuellement la ligne
                             tvChapitres.Items.Remove(TreeViewItemChapitre);
@@ -825,6 +837,12 @@ namespace Historia.Controls
                         System.Data.DataRow chapitre = (System.Data.DataRow)precedentChapitre.Tag;
 
                         System.Data.DataRow dr = (System.Data.DataRow)scene.Tag;
+                        // The scenes left behind move up one place, so that chapter's ordre values
+                        // start at 0 again.
+                        foreach (System.Data.DataRow drSuivante in _dm.DB.Tables["Scenes"].Select("id_chapitre=" + dr.Field<int>("id_chapitre") + " AND ordre > " + dr.Field<short>("ordre")))
+                        {
+                            drSuivante.SetField<short>("ordre", (short)(drSuivante.Field<short>("ordre") - 1));
+                        }
                         dr.SetField<Int32>("id_chapitre", chapitre.Field<int>("id_chapitre"));
                         // Count is read after the Add, so the moved scene gets the last index. For
                         // example, a chapter with scenes 0, 1 and 2 has 4 items after the Add,

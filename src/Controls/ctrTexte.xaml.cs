@@ -285,9 +285,10 @@ namespace Historia.Controls
                 }
                 catch (Exception)
                 {
-                    // On a parse failure the box is cleared but the row keeps its previous year.
+                    // On a parse failure the box is cleared and the row's year with it.
                     MessageBox.Show("L'année est invalide. Elle doit être comprise entre 0 et 9999.", "Saisie Invalide", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     txtAnnee.Text = "";
+                    ((DataRow)Scene.Tag).SetField<Int16?>("annee", null);
                 }                
             }
         }
@@ -320,6 +321,7 @@ namespace Historia.Controls
                 {
                     MessageBox.Show("Le mois est invalide. il doit être comprise entre 1 et 12.", "Saisie Invalide", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     txtMois.Text = "";
+                    ((DataRow)Scene.Tag).SetField<Int16?>("mois", null);
                 }                
             }
         }
@@ -354,6 +356,7 @@ namespace Historia.Controls
                 {
                     MessageBox.Show("Le jour est invalide. il doit être comprise entre 1 et 31.", "Saisie Invalide", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     txtJour.Text = "";
+                    ((DataRow)Scene.Tag).SetField<Int16?>("jour", null);
                 }                
             }
         }

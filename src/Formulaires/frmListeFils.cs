@@ -132,7 +132,7 @@ namespace Historia.Formulaires
         {
             try
             { 
-                if (System.Windows.MessageBox.Show("Êtes-vous certains de vouloir supprimer ce fil?",
+                if (lstFils.SelectedItem != null && System.Windows.MessageBox.Show("Êtes-vous certains de vouloir supprimer ce fil?",
                     "Supprimer", System.Windows.MessageBoxButton.YesNo,
                      System.Windows.MessageBoxImage.Exclamation, System.Windows.MessageBoxResult.Yes) ==
                      System.Windows.MessageBoxResult.Yes)

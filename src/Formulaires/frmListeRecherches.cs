@@ -130,7 +130,7 @@ namespace Historia.Formulaires
         {
             try
             { 
-                if (System.Windows.MessageBox.Show("Êtes-vous certains de vouloir supprimer cette recherche?",
+                if (lstRecherches.SelectedItem != null && System.Windows.MessageBox.Show("Êtes-vous certains de vouloir supprimer cette recherche?",
                     "Supprimer", System.Windows.MessageBoxButton.YesNo,
                      System.Windows.MessageBoxImage.Exclamation, System.Windows.MessageBoxResult.Yes) ==
                      System.Windows.MessageBoxResult.Yes)

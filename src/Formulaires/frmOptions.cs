@@ -24,7 +24,7 @@ namespace Historia.Formulaires
             protected void LoadData()
             {
                 System.Collections.Generic.List<string> fontNames = new System.Collections.Generic.List<string>();
-                // Sizes are doubles so the (double) casts in btnOK_Click can unbox them. A stored
+                // Sizes are doubles so the (double?) casts in btnOK_Click can unbox them. A stored
                 // size not in this list, such as 13, leaves its box unselected.
                 System.Collections.Generic.List<double> fontSizes = new System.Collections.Generic.List<double>
                     {8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 36, 48, 72};
@@ -84,12 +84,13 @@ namespace Historia.Formulaires
         {
             try
             {
-                Settings.Default.ChapterSummaryFont = cboChapterSummaryFont.SelectedValue.ToString();
-                Settings.Default.ChapterSummaryFontSize = (double)cboChapterSummaryFontSize.SelectedValue;
-                Settings.Default.SceneSummaryFont = cboSceneSummaryFont.SelectedValue.ToString();
-                Settings.Default.SceneSummaryFontSize = (double)cboSceneSummaryFontSize.SelectedValue;
-                Settings.Default.SceneTextFont = cboSceneTextFont.SelectedValue.ToString();
-                Settings.Default.SceneTextFontSize = (double)cboSceneTextFontSize.SelectedValue;
+                // A box left with no selection keeps the saved value.
+                Settings.Default.ChapterSummaryFont = cboChapterSummaryFont.SelectedValue?.ToString() ?? Settings.Default.ChapterSummaryFont;
+                Settings.Default.ChapterSummaryFontSize = (double?)cboChapterSummaryFontSize.SelectedValue ?? Settings.Default.ChapterSummaryFontSize;
+                Settings.Default.SceneSummaryFont = cboSceneSummaryFont.SelectedValue?.ToString() ?? Settings.Default.SceneSummaryFont;
+                Settings.Default.SceneSummaryFontSize = (double?)cboSceneSummaryFontSize.SelectedValue ?? Settings.Default.SceneSummaryFontSize;
+                Settings.Default.SceneTextFont = cboSceneTextFont.SelectedValue?.ToString() ?? Settings.Default.SceneTextFont;
+                Settings.Default.SceneTextFontSize = (double?)cboSceneTextFontSize.SelectedValue ?? Settings.Default.SceneTextFontSize;
                 // Settings change in memory only up to this call. Annuler closes without touching
                 // them.
                 Settings.Default.Save();

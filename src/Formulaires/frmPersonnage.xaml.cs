@@ -15,6 +15,7 @@ namespace Historia.Formulaires
         protected DataManager _dm;
         protected DataRow _dr;
         protected int? _idPersonnage = null;
+        protected string _photoRetiree = null;
         #endregion
 
         #region Constructeur.
@@ -91,7 +92,7 @@ namespace Historia.Formulaires
         protected void ReadData()
         {
             _dr.SetField<string>("nom", txtNom.Text);
-            // Non-numeric text or a value outside Int16 makes Convert throw out of OK.
+            // OK has already checked that the text is a valid Int16.
             if (!String.IsNullOrEmpty(txtAge.Text))
                 _dr.SetField<Int16?>("age", Convert.ToInt16(txtAge.Text));
             else
@@ -114,17 +115,21 @@ namespace Historia.Formulaires
                 // The stored name joins the typed name with the chosen file's extension, e.g.
                 // "Anne" and "a.png" give "personnage_Anne.png".
                 string filename = "personnage_" + this.txtNom.Text + openFileDialog.FileName.Substring(openFileDialog.FileName.LastIndexOf("."));
-                // The photo field changes only when the copy reports success.
-                if (_dm.CopierFichier(openFileDialog.FileName,_dr.Field<string>("photo"), filename))
+                // The photo field changes only when the copy reports success. A picture removed in
+                // this dialog is still in the archive, so it is replaced here.
+                if (_dm.CopierFichier(openFileDialog.FileName,_dr.Field<string>("photo") ?? _photoRetiree, filename))
                 {
                     _dr.SetField<string>("photo",filename);
+                    _photoRetiree = null;
                     AfficherImage();
                 }
             }
         }
         protected void RemoveImage()
         {
-            _dm.RemoveFile(_dr.Field<string>("photo"));
+            // The picture leaves the archive only on OK, so Annuler keeps both the name and the
+            // file.
+            _photoRetiree = _dr.Field<string>("photo") ?? _photoRetiree;
             _dr.SetField<string>("photo",null);
             AfficherImage();
         }
@@ -161,12 +166,20 @@ namespace Historia.Formulaires
         {
             try
             {
+                Int16 age;
+                // A non-numeric age, or one outside Int16, keeps the dialog open to be corrected.
+                if (!String.IsNullOrEmpty(txtAge.Text) && !Int16.TryParse(txtAge.Text, out age))
+                {
+                    MessageBox.Show("L'âge est invalide.", "Saisie Invalide", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
+                }
                 ReadData();
                 if (_idPersonnage == null)
                     _dm.DB.Tables["Personnages"].Rows.Add(_dr);
                 // AcceptChanges commits every pending change in the table, including edits made
                 // elsewhere.
                 _dm.DB.Tables["Personnages"].AcceptChanges();
+                _dm.RemoveFile(_photoRetiree);
                 this.DialogResult = true;
                 this.Close();
             }

@@ -14,6 +14,7 @@ namespace Historia.Formulaires
         protected DataManager _dm;
         protected DataRow _dr;
         protected Int32? _idRecherche = null;
+        protected String _photoRetiree = null;
 
         public frmRecherche()
         {
@@ -97,11 +98,12 @@ namespace Historia.Formulaires
                 // throw.
                 nomFichier = "projet_" + txtNom.Text + dlg.FileName.Substring(dlg.FileName.LastIndexOf("."));
 
-                // The current photo name is passed along with the new one; the row is only updated
-                // when the copy reports success.
-                if (_dm.CopierFichier(dlg.FileName, _dr.Field<String>("photo"), nomFichier))
+                // The current photo name, or the one removed in this dialog, is passed along with
+                // the new one; the row is only updated when the copy reports success.
+                if (_dm.CopierFichier(dlg.FileName, _dr.Field<String>("photo") ?? _photoRetiree, nomFichier))
                 {
                     _dr.SetField<String>("photo", nomFichier);
+                    _photoRetiree = null;
                     AfficherImage();
                 }
             }
@@ -109,9 +111,9 @@ namespace Historia.Formulaires
 
         protected void RemoveImage()
         {
-            // The file is removed immediately, before the user confirms; cancelling afterwards
-            // restores the row's photo name but not the file.
-            _dm.RemoveFile(_dr.Field<String>("photo"));
+            // The file is removed only on OK, so cancelling afterwards restores the row's photo
+            // name with its file.
+            _photoRetiree = _dr.Field<String>("photo") ?? _photoRetiree;
             _dr.SetField<String>("photo", null);
             AfficherImage();
         }
@@ -160,6 +162,7 @@ namespace Historia.Formulaires
                 // AcceptChanges commits every pending change in the table, which also means a
                 // later Cancel can no longer undo it.
                 _dm.DB.Tables["Recherches"].AcceptChanges();
+                _dm.RemoveFile(_photoRetiree);
 
                 this.DialogResult = true;
                 this.Close();

@@ -17,6 +17,7 @@ namespace Historia.Formulaires
         protected DataManager _dm;
         protected int? _idLieu = null;
         protected DataRow _dr;
+        protected string _photoRetiree = null;
 
         public frmLieu()
         {
@@ -95,10 +96,12 @@ namespace Historia.Formulaires
                 // share one entry name.
                 string newFileName = "lieu_" + this.txtNom.Text + dlg.FileName.Substring(dlg.FileName.LastIndexOf("."));
                 // The archive is changed before the row; when the copy fails, the row keeps its
-                // old photo name and the display is left unchanged.
-                if (_dm.CopierFichier(dlg.FileName, _dr.Field<string>("photo"), newFileName))
+                // old photo name and the display is left unchanged. A picture removed in this
+                // dialog is still in the archive, so it is replaced here.
+                if (_dm.CopierFichier(dlg.FileName, _dr.Field<string>("photo") ?? _photoRetiree, newFileName))
                 {
                     _dr.SetField<string>("photo", newFileName);
+                    _photoRetiree = null;
                     AfficherImage();
                 }
             }
@@ -106,9 +109,9 @@ namespace Historia.Formulaires
 
         protected void RemoveImage()
         {
-            // The picture is removed from the archive at once, so Annuler restores the photo name
-            // in the row but not the image.
-            _dm.RemoveFile(_dr.Field<string>("photo"));
+            // The picture is removed from the archive only on OK, so Annuler restores the photo
+            // name in the row and the image is still there.
+            _photoRetiree = _dr.Field<string>("photo") ?? _photoRetiree;
             _dr.SetField<string>("photo", null);
             AfficherImage();
         }
@@ -156,6 +159,7 @@ namespace Historia.Formulaires
                     _dm.DB.Tables[DataManager.LIEUX].Rows.Add(_dr);
                 }
                 _dm.DB.Tables[DataManager.LIEUX].AcceptChanges();
+                _dm.RemoveFile(_photoRetiree);
                 this.DialogResult = true;
                 this.Close();
             }
