@@ -28,7 +28,7 @@ namespace Historia
         public const string RECHERCHES = "Recherches";
         public const string FILS = "Fils";
         public const string FILS_SCENES = "Fils_Scenes";
-        public const string CHAPITES = "Chapitres";
+        public const string CHAPITRES = "Chapitres";
         public const string SCENES = "Scenes";
         public const string REPERTOIRE_IMAGE = "Images";
 

@@ -257,8 +257,8 @@ namespace Historia.Controls
         /// <summary>
         /// Détermine la couleur du chapitre en fonction du status des scènes qui le compose.
         /// </summary>
-        /// <param name="tviChapiter"></param>
-        protected void UpdateChapterStatus(TreeViewItem tviChapiter)
+        /// <param name="tviChapitre"></param>
+        protected void UpdateChapterStatus(TreeViewItem tviChapitre)
         {
             // Si aucune scène visible, on affiche vert
             int iStatus = 4;
@@ -266,7 +266,7 @@ namespace Historia.Controls
             // Only visible scenes count, and the chapter takes the lowest status index among them.
             // For example, visible scenes at 2 and 3 plus a hidden one at 0 give 2, which is
             // yellow. The value starts at 4, so a chapter with no visible scene shows green.
-            foreach (TreeViewItem tvi in tviChapiter.Items)
+            foreach (TreeViewItem tvi in tviChapitre.Items)
             {
                 // The header layout is fixed: Children[0] is the CheckBox, Children[1] is the
                 // ComboBox for a scene or the status Rectangle for a chapter, and Children[2] is
@@ -284,19 +284,19 @@ namespace Historia.Controls
             switch (iStatus)
             {
                 case 0:
-                    ((Rectangle)((StackPanel)tviChapiter.Header).Children[1]).Fill = new SolidColorBrush(Colors.Red);
+                    ((Rectangle)((StackPanel)tviChapitre.Header).Children[1]).Fill = new SolidColorBrush(Colors.Red);
                     break;
                 case 1:
-                    ((Rectangle)((StackPanel)tviChapiter.Header).Children[1]).Fill = new SolidColorBrush(Colors.Orange);
+                    ((Rectangle)((StackPanel)tviChapitre.Header).Children[1]).Fill = new SolidColorBrush(Colors.Orange);
                     break;
                 case 2:
-                    ((Rectangle)((StackPanel)tviChapiter.Header).Children[1]).Fill = new SolidColorBrush(Colors.Yellow);
+                    ((Rectangle)((StackPanel)tviChapitre.Header).Children[1]).Fill = new SolidColorBrush(Colors.Yellow);
                     break;
                 case 3:
-                    ((Rectangle)((StackPanel)tviChapiter.Header).Children[1]).Fill = new SolidColorBrush(Colors.Blue);
+                    ((Rectangle)((StackPanel)tviChapitre.Header).Children[1]).Fill = new SolidColorBrush(Colors.Blue);
                     break;
                 case 4:
-                    ((Rectangle)((StackPanel)tviChapiter.Header).Children[1]).Fill = new SolidColorBrush(Colors.Green);
+                    ((Rectangle)((StackPanel)tviChapitre.Header).Children[1]).Fill = new SolidColorBrush(Colors.Green);
                     break;
             }
         }

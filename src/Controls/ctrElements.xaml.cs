@@ -492,7 +492,7 @@ namespace Historia.Controls
             }
         }
 
-        protected TreeViewItem CreerTreeviewItemItem(DataRow Item)
+        protected TreeViewItem CreerTreeviewItemItem(DataRow item)
         {
             TreeViewItem newItem = new TreeViewItem();
 
@@ -508,7 +508,7 @@ namespace Historia.Controls
             img.Height = 15;
 
             TextBlock o_txt = new TextBlock();
-            o_txt.Text = Item.Field<String>("nom");
+            o_txt.Text = item.Field<String>("nom");
             o_txt.Padding = new Thickness(2);
             o_txt.Margin = new Thickness(3, 0, 0, 0);
 
@@ -518,7 +518,7 @@ namespace Historia.Controls
             panel.Children.Add(o_txt);
 
             newItem.Header = panel;
-            newItem.Tag = Item;
+            newItem.Tag = item;
             return newItem;
         }
 
@@ -534,7 +534,7 @@ namespace Historia.Controls
             }
         }
 
-        protected TreeViewItem CreerTreeviewItemFil(DataRow Item)
+        protected TreeViewItem CreerTreeviewItemFil(DataRow fil)
         {
             TreeViewItem newItem = new TreeViewItem();
 
@@ -552,7 +552,7 @@ namespace Historia.Controls
             TextBlock o_txt = new TextBlock();
             // A null abreviation concatenates as an empty string, giving a name followed by empty
             // parentheses.
-            o_txt.Text = Item.Field<String>("nom") + " (" + Item.Field<String>("abreviation") + ")";
+            o_txt.Text = fil.Field<String>("nom") + " (" + fil.Field<String>("abreviation") + ")";
             o_txt.Padding = new Thickness(2);
             o_txt.Margin = new Thickness(3, 0, 0, 0);
 
@@ -562,7 +562,7 @@ namespace Historia.Controls
             panel.Children.Add(o_txt);
 
             newItem.Header = panel;
-            newItem.Tag = Item;
+            newItem.Tag = fil;
             return newItem;
         }
 
@@ -961,10 +961,10 @@ namespace Historia.Controls
                     {
                         // The args carry the kind of element and the selected tree node, with this
                         // control as the source.
-                        AssignElementRoutedEventArgs _robs = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
-                        _robs.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Personnage;
-                        _robs.Element = (TreeViewItem)tvPersonnages.SelectedItem;
-                        this.RaiseEvent(_robs);
+                        AssignElementRoutedEventArgs args = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
+                        args.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Personnage;
+                        args.Element = (TreeViewItem)tvPersonnages.SelectedItem;
+                        this.RaiseEvent(args);
                         break;
                     }
                     break;
@@ -972,10 +972,10 @@ namespace Historia.Controls
                 case 1:
                     if (tvLieux.SelectedItem != null)
                     {
-                        AssignElementRoutedEventArgs _robs = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
-                        _robs.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Lieu;
-                        _robs.Element = (TreeViewItem)tvLieux.SelectedItem;
-                        this.RaiseEvent(_robs);
+                        AssignElementRoutedEventArgs args = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
+                        args.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Lieu;
+                        args.Element = (TreeViewItem)tvLieux.SelectedItem;
+                        this.RaiseEvent(args);
                         break;
                     }
                     break;
@@ -983,10 +983,10 @@ namespace Historia.Controls
                 case 2:
                     if (tvItems.SelectedItem != null)
                     {
-                        AssignElementRoutedEventArgs _robs = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
-                        _robs.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Item;
-                        _robs.Element = (TreeViewItem)tvItems.SelectedItem;
-                        this.RaiseEvent(_robs);
+                        AssignElementRoutedEventArgs args = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
+                        args.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Item;
+                        args.Element = (TreeViewItem)tvItems.SelectedItem;
+                        this.RaiseEvent(args);
                         break;
                     }
                     break;
@@ -994,10 +994,10 @@ namespace Historia.Controls
                 case 3:
                     if (tvFils.SelectedItem != null)
                     {
-                        AssignElementRoutedEventArgs _robs = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
-                        _robs.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Fil;
-                        _robs.Element = (TreeViewItem)tvFils.SelectedItem;
-                        this.RaiseEvent(_robs);
+                        AssignElementRoutedEventArgs args = new AssignElementRoutedEventArgs(ctrElements.AssignElementClickEvent, this);
+                        args.ElementType = AssignElementRoutedEventArgs.AssignElementTypeEnum.Fil;
+                        args.Element = (TreeViewItem)tvFils.SelectedItem;
+                        this.RaiseEvent(args);
                     }
                     break;
             }

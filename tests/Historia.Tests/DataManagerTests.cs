@@ -46,10 +46,10 @@ namespace Historia.Tests
         // As ctrChapitres.NouveauChapitre and NouvelleScene build them.
         private static DataRow AjouterChapitreEtScene(DataSet db, out DataRow scene)
         {
-            DataRow chapitre = db.Tables[DataManager.CHAPITES].NewRow();
+            DataRow chapitre = db.Tables[DataManager.CHAPITRES].NewRow();
             chapitre.SetField<string>("nom", "Chapitre 1");
             chapitre.SetField<short>("ordre", 0);
-            db.Tables[DataManager.CHAPITES].Rows.Add(chapitre);
+            db.Tables[DataManager.CHAPITRES].Rows.Add(chapitre);
 
             scene = db.Tables[DataManager.SCENES].NewRow();
             scene.SetField<int>("id_chapitre", chapitre.Field<int>("id_chapitre"));
@@ -85,7 +85,7 @@ namespace Historia.Tests
             Assert.Equal(new[] { "data.xml" }, Entrees());
             var dm = new DataManager(_fichier);
             dm.OuvrirFichier(_fichier);
-            foreach (string table in new[] { DataManager.DBINFO, DataManager.PROJET, DataManager.CHAPITES, DataManager.SCENES,
+            foreach (string table in new[] { DataManager.DBINFO, DataManager.PROJET, DataManager.CHAPITRES, DataManager.SCENES,
                 DataManager.PERSONNAGES, DataManager.PERSONNAGES_SCENES, DataManager.LIEUX, DataManager.LIEUX_SCENES,
                 DataManager.ITEMS, DataManager.ITEMS_SCENES, DataManager.FILS, DataManager.FILS_SCENES, DataManager.RECHERCHES })
             {
