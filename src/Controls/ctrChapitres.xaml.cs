@@ -471,7 +471,7 @@ namespace Historia.Controls
             // SelectedIndex is set before the handler is attached, so loading the stored statut
             // neither writes back nor selects the node. The combo index is the statut value, so
             // the five entries must stay in the order of the colours in UpdateChapterStatus.
-            cbo.SelectedIndex = (int)scene.Field<Int16>("statut");
+            cbo.SelectedIndex = scene.Field<Int16>("statut");
             cbo.SelectionChanged += new SelectionChangedEventHandler(cbo_SelectionChanged);
 
             // Nom de la scène

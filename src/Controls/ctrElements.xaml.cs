@@ -233,7 +233,7 @@ namespace Historia.Controls
                 if (!String.IsNullOrEmpty(row.Field<String>("categorie")))
                 {
                     // si la catégorie est différente, créer une noeud servant de dossier pour les items manquants
-                    if (t_item == null || (!row.Field<String>("categorie").ToString().Equals(t_categorie)))
+                    if (t_item == null || (!row.Field<String>("categorie").Equals(t_categorie)))
                     {
                         // The category comparison is ordinal and case-sensitive, so categories
                         // that differ only in case get separate folders.
@@ -347,7 +347,7 @@ namespace Historia.Controls
                 if (!String.IsNullOrEmpty(row.Field<String>("categorie")))
                 {
                     // si la catégorie est différente, créer une noeud servant de dossier pour les items manquants
-                    if (t_item == null || (!row.Field<String>("categorie").ToString().Equals(t_categorie)))
+                    if (t_item == null || (!row.Field<String>("categorie").Equals(t_categorie)))
                     {
                         t_item = new TreeViewItem();
 
@@ -441,7 +441,7 @@ namespace Historia.Controls
                 if (!String.IsNullOrEmpty(row.Field<String>("categorie")))
                 {
                     // si la catégorie est différente, créer une noeud servant de dossier pour les items manquants
-                    if (t_item == null || (!row.Field<String>("categorie").ToString().Equals(t_categorie)))
+                    if (t_item == null || (!row.Field<String>("categorie").Equals(t_categorie)))
                     {
                         t_item = new TreeViewItem();
 
@@ -579,7 +579,7 @@ namespace Historia.Controls
                 if (!String.IsNullOrEmpty(row.Field<String>("categorie")))
                 {
                     // si la catégorie est différente, créer une noeud servant de dossier pour les items manquants
-                    if (t_item == null || (!row.Field<String>("categorie").ToString().Equals(t_categorie)))
+                    if (t_item == null || (!row.Field<String>("categorie").Equals(t_categorie)))
                     {
                         t_item = new TreeViewItem();
 
@@ -849,7 +849,7 @@ namespace Historia.Controls
                             else
                             {
                                 // A node with no folder parent sits at the root of the tree.
-                                tvPersonnages.Items.Remove((TreeViewItem)tvPersonnages.SelectedItem);
+                                tvPersonnages.Items.Remove(tvPersonnages.SelectedItem);
                             }
                         }                        
                     }
@@ -876,7 +876,7 @@ namespace Historia.Controls
                             }
                             else
                             {
-                                tvLieux.Items.Remove((TreeViewItem)tvLieux.SelectedItem);
+                                tvLieux.Items.Remove(tvLieux.SelectedItem);
                             }
                         }
                     }
@@ -903,7 +903,7 @@ namespace Historia.Controls
                             }
                             else
                             {
-                                tvItems.Items.Remove((TreeViewItem)tvItems.SelectedItem);
+                                tvItems.Items.Remove(tvItems.SelectedItem);
                             }
                         }
                     }
@@ -918,7 +918,7 @@ namespace Historia.Controls
                             DataRow selected = ((DataRow)((TreeViewItem)tvFils.SelectedItem).Tag);
                             selected.Delete();
                             // The Fils tree has no folders, so the node is always at the root.
-                            tvFils.Items.Remove((TreeViewItem)tvFils.SelectedItem);
+                            tvFils.Items.Remove(tvFils.SelectedItem);
                         }
                     }
                     break;
@@ -944,7 +944,7 @@ namespace Historia.Controls
                             }
                             else
                             {
-                                tvRecherches.Items.Remove((TreeViewItem)tvRecherches.SelectedItem);
+                                tvRecherches.Items.Remove(tvRecherches.SelectedItem);
                             }
                         }
                     }

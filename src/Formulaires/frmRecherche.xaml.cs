@@ -123,11 +123,11 @@ namespace Historia.Formulaires
             // With no photo, a built-in placeholder image is shown instead.
             if (!String.IsNullOrEmpty(_dr.Field<String>("photo")))
             {
-                imgRecherche.Source = (System.Windows.Media.ImageSource)(_dm.GetImage(_dr.Field<String>("photo")));
+                imgRecherche.Source = _dm.GetImage(_dr.Field<String>("photo"));
             }
             else
             {
-                imgRecherche.Source = (System.Windows.Media.ImageSource)(new BitmapImage(new Uri("pack://application:,,,/Historia;component/Images/ImageNone.png")));
+                imgRecherche.Source = new BitmapImage(new Uri("pack://application:,,,/Historia;component/Images/ImageNone.png"));
             }
         }
         #endregion
