@@ -302,6 +302,20 @@ namespace Historia.Controls
         }
 
         /// <summary>
+        /// Fait remonter d'un rang les scènes qui suivent celle-ci dans son chapitre, avant qu'elle
+        /// en sorte, afin que les ordres restent de 0 à n-1 comme NouvelleScene et les boutons de
+        /// déplacement l'attendent.
+        /// </summary>
+        /// <param name="scene"></param>
+        protected void RemonterScenesSuivantes(System.Data.DataRow scene)
+        {
+            foreach (System.Data.DataRow drSuivante in _dm.DB.Tables["Scenes"].Select("id_chapitre=" + scene.Field<int>("id_chapitre") + " AND ordre > " + scene.Field<short>("ordre")))
+            {
+                drSuivante.SetField<short>("ordre", (short)(drSuivante.Field<short>("ordre") - 1));
+            }
+        }
+
+        /// <summary>
         /// Détermine la police du TreeviewItem en fonction de son appartenance visuelle ou non.
         /// </summary>
         /// <param name="tvi"></param>
@@ -606,12 +620,7 @@ namespace Historia.Controls
                             // Supprime la ligne à l'aide du Tag stocké
                             System.Data.DataRow dr = (System.Data.DataRow)TreeViewItemScene.Tag;
                             TreeViewItem tviChapitre = TreeViewItemChapitre;
-                            // The scenes after it move up one place, so the chapter's ordre values
-                            // stay 0 to n-1, as NouvelleScene and the move buttons expect.
-                            foreach (System.Data.DataRow drSuivante in _dm.DB.Tables["Scenes"].Select("id_chapitre=" + dr.Field<int>("id_chapitre") + " AND ordre > " + dr.Field<short>("ordre")))
-                            {
-                                drSuivante.SetField<short>("ordre", (short)(drSuivante.Field<short>("ordre") - 1));
-                            }
+                            RemonterScenesSuivantes(dr);
                             dr.Delete();
                             // Supprimer visuellement la ligne
                             TreeViewItemChapitre.Items.Remove(TreeViewItemScene);
@@ -837,12 +846,7 @@ namespace Historia.Controls
                         System.Data.DataRow chapitre = (System.Data.DataRow)precedentChapitre.Tag;
 
                         System.Data.DataRow dr = (System.Data.DataRow)scene.Tag;
-                        // The scenes left behind move up one place, so that chapter's ordre values
-                        // start at 0 again.
-                        foreach (System.Data.DataRow drSuivante in _dm.DB.Tables["Scenes"].Select("id_chapitre=" + dr.Field<int>("id_chapitre") + " AND ordre > " + dr.Field<short>("ordre")))
-                        {
-                            drSuivante.SetField<short>("ordre", (short)(drSuivante.Field<short>("ordre") - 1));
-                        }
+                        RemonterScenesSuivantes(dr);
                         dr.SetField<Int32>("id_chapitre", chapitre.Field<int>("id_chapitre"));
                         // Count is read after the Add, so the moved scene gets the last index. For
                         // example, a chapter with scenes 0, 1 and 2 has 4 items after the Add,
